@@ -1,0 +1,235 @@
+using System;
+using System.IO;
+using System.Net;
+
+
+namespace EvbeVex.HTML
+{
+	internal class HtmlClass
+	{
+		public string htmlFileName;
+		public string htmlUrlAddress;
+		public int htmlLength;
+		public int htmlpos;
+		public byte[] htmlByte;
+		
+		public HtmlClass()
+		{
+			this.htmlFileName = "";
+			this.htmlUrlAddress = "";
+			this.htmlLength = 0;
+			this.htmlpos = 0;
+			this.htmlByte = null;
+		}
+
+		public static void CheckFile(string path)
+		{
+			if( path == null)
+			{
+                throw new ArgumentException("File name is not specified.");
+			}
+
+			if( path.Trim() == string.Empty)
+			{
+                throw new ArgumentException("File name is not specified.");
+			}
+
+			if( File.Exists(path) == false )
+			{
+                string errtxt = "Can't open the file. File \"" + path + "\" doesn't exist. Please check the path again.";
+                throw new ArgumentException(errtxt);
+			}
+		}
+
+		public void OpenFile(string HtmlFileName)
+		{
+			CheckFile(HtmlFileName);
+
+			FileInfo fi = new FileInfo(HtmlFileName);
+			StreamReader sr = fi.OpenText();
+			string txt_in_file = sr.ReadToEnd();
+			sr.Close();
+
+			this.htmlFileName = HtmlFileName;
+			this.htmlLength = txt_in_file.Length;
+			if( this.htmlLength < 1) 
+			{
+				throw new ArgumentException("No data will be written. Please check the file path again.");
+			}
+
+			this.htmlByte = new byte[ this.htmlLength ];
+			for( int i = 0; i < this.htmlLength; i++)
+			{	
+				this.htmlByte[i] = (byte)txt_in_file[i];
+			}
+		}
+
+		public static void CheckUrl(string address)
+		{
+			if( address == null)
+			{
+                throw new ArgumentException("Web address is not specified.");
+			}
+
+			if( address.Trim() == string.Empty)
+			{
+                throw new ArgumentException("Web address is not specified.");
+			}
+		}
+
+		public void OpenUrl(string HtmlUrlAddress) 
+		{
+			CheckUrl(HtmlUrlAddress);
+
+			string txt_in_file = "";
+			try
+			{
+				//Create a request to the above mentioned URL. 
+				HttpWebRequest myReq = (HttpWebRequest)WebRequest.Create(HtmlUrlAddress); 
+ 
+				//Get the response. 
+				WebResponse myResp = myReq.GetResponse(); 
+ 
+				//Read the response into a Stream object. 
+				StreamReader sr = new StreamReader(myResp.GetResponseStream()); 
+				txt_in_file = sr.ReadToEnd(); 
+				sr.Close(); 
+
+            }
+            catch
+            { 
+				throw new ArgumentException("No data will be written. Please check the url address again.");
+			} 
+		
+			this.htmlUrlAddress = HtmlUrlAddress;
+			this.htmlLength = txt_in_file.Length;
+			this.htmlByte = new byte[ this.htmlLength ];
+			for( int i = 0; i < this.htmlLength; i++)
+			{	
+				this.htmlByte[i] = (byte)txt_in_file[i];
+			}
+		}
+
+
+		public void OpenStream(Stream HtmlStream)
+		{
+			string txt_in_file = "";
+			try
+			{
+				StreamReader sr = new StreamReader(HtmlStream);
+				txt_in_file = sr.ReadToEnd();
+				sr.Close();
+			}
+			catch
+			{
+                throw new ArgumentException("No data will be written. Can't read data from stream.");
+			}
+
+			this.htmlLength = txt_in_file.Length;
+			if( this.htmlLength < 1) 
+			{
+				throw new ArgumentException("No data will be written. Stream has no data.");
+			}
+
+			this.htmlByte = new byte[ this.htmlLength ];
+			for( int i = 0; i < this.htmlLength; i++)
+			{	
+				this.htmlByte[i] = (byte)txt_in_file[i];
+			}
+		}
+
+		public void OpenString(string HtmlString)
+		{
+			this.htmlLength = HtmlString.Length;
+			if( this.htmlLength < 1) 
+			{
+				throw new ArgumentException("No data will be written. String is empty.");
+			}
+
+			this.htmlByte = new byte[ this.htmlLength ];
+			for( int i = 0; i < this.htmlLength; i++)
+			{	
+				this.htmlByte[i] = (byte)HtmlString[i];
+			}
+		}
+
+
+		public HtmlTagNode TagRead()
+		{
+			HtmlTagNode tag = new HtmlTagNode("");
+			string attr_name = "";
+			string attr_value = "";
+			bool quote = false;
+			eRead whatbyte = eRead.tagname;
+			//Read tag
+			this.htmlpos ++;
+
+			while(this.htmlByte[this.htmlpos] != '>' )
+			{
+				while( quote == true || (this.htmlByte[this.htmlpos] != ' ' && 
+					this.htmlByte[this.htmlpos] != '=' && 
+					this.htmlByte[this.htmlpos] != '>' && 
+					(tag.name.Length == 0 || this.htmlByte[this.htmlpos] != '/' || this.htmlByte[this.htmlpos + 1] != '>')) )
+				{
+					if(this.htmlByte[this.htmlpos] != '\n' && this.htmlByte[this.htmlpos] != '\r')
+					{
+						switch( whatbyte )
+						{
+							case eRead.tagname:
+								tag.name += (char)this.htmlByte[this.htmlpos];
+								break;
+							case eRead.attributename:
+								attr_name += (char)this.htmlByte[this.htmlpos];
+								break;
+							case eRead.attributevalue:
+								if( this.htmlByte[this.htmlpos] == ((byte)'\"') || this.htmlByte[this.htmlpos] == ((byte)'\''))
+								{
+									quote = !quote;
+								}
+								else
+								{
+									if( this.htmlByte[this.htmlpos] == ((byte)'\\') )
+									{
+										this.htmlpos++;
+									}
+									attr_value += (char)this.htmlByte[this.htmlpos];
+								}
+								break;
+						}//switch
+					}
+					this.htmlpos++;
+				}
+				if( attr_value.Length > 0 && attr_name.Length > 0 )
+				{
+					tag.AddAttribute(attr_name, attr_value);
+					attr_name = "";
+					attr_value = "";
+				}
+				string spacers = "";
+
+				while( this.htmlByte[this.htmlpos] == ' ' || this.htmlByte[this.htmlpos]	== '=' || this.htmlByte[this.htmlpos] == '/' )
+				{
+					spacers += (char)this.htmlByte[this.htmlpos];
+					this.htmlpos++;
+				}
+                
+				switch( whatbyte )
+				{
+					case eRead.tagname:
+						whatbyte = eRead.attributename;
+						break;
+					case eRead.attributename:
+						whatbyte = eRead.attributevalue;
+						break;
+					case eRead.attributevalue:
+						whatbyte = eRead.attributename;
+						break;
+				}
+			}//while
+
+			return tag;
+		}//Read tag
+
+
+	}
+}

@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+
+namespace EvbeVex.HTML
+{
+	/// <summary>
+	/// Summary description for HtmlCssReader.
+	/// </summary>
+	internal class HtmlCssReader
+	{
+        public String cssFileName;
+
+        public int cssLength;
+        public byte[] cssByte;
+		
+		HtmlCssParser cssparser;
+
+		public HtmlCssReader()
+		{
+			cssparser = new HtmlCssParser();
+		}
+
+
+		public HtmlCssReader(string CssFileName)
+		{
+			cssparser = new HtmlCssParser();
+			OpenFile(CssFileName);
+		}
+
+
+		/// <summary>
+		/// A missing file leaves cssByte null and gives no error; CollectStyles then adds nothing.
+		/// </summary>
+		public void OpenFile(string CssFileName)
+		{
+			cssLength = 0;
+			cssByte   = null;
+
+
+			if (File.Exists(CssFileName))
+			{
+				cssFileName = CssFileName;
+
+				FileInfo finfo = new FileInfo(CssFileName);
+				StreamReader info = finfo.OpenText();
+        
+				string cssString = info.ReadToEnd();
+				info.Close();
+
+				cssLength = cssString.Length;
+				cssByte   = new byte[cssLength];
+				for (int i=0; i<cssLength; i++)
+				{
+					// Each char is cut to its low byte, so characters above 255 become different
+					// bytes.
+					cssByte[i] = (byte)cssString[i];
+				}
+			}
+		}
+
+
+
+		public void CollectStyles(HtmlCssStyles CssStyles)
+		{
+			if  (cssByte != null) 
+			{
+				cssparser.CssGetStyles(cssByte,CssStyles);
+			}
+		}
+
+
+	}
+}

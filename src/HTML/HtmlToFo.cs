@@ -302,8 +302,14 @@ namespace EvbeVex.HTML
 					case "/blockquote":
 						fotree.CloseNode("/fo:block");
 						break;
-					// There is no case for an opening center, so this close removes whatever block
-					// is currently open.
+					case "center":
+						FoTagNode center_block = new FoTagNode("fo:block");
+						center_block.AddAttribute("text-align", "center");
+						fotree.Add(center_block);
+
+						CssStyles.StyleDispatchForTag((HtmlTagNode) htmlnode, fotree);
+						CssStyles.StyleDispatchForClass((HtmlTagNode) htmlnode, fotree);
+						break;
 					case "/center":
 						fotree.CloseNode("/fo:block");
 						break;

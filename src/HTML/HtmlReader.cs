@@ -72,9 +72,9 @@ namespace EvbeVex.HTML
 
 			HtmlTreeManager htmltree = htmlparser.BuildHtmlTree(htmlClass,ref htmlClass.htmlpos);
             // Stream and string input have no location of their own, so the current working
-            // directory is used instead. The result then depends on the process's working
-            // directory when the read runs.
-            htmltree.htmlsource     = System.Environment.CurrentDirectory;
+            // directory is used instead. It ends with a separator, so relative references are
+            // resolved inside it and not against its parent.
+            htmltree.htmlsource     = System.Environment.CurrentDirectory + Path.DirectorySeparatorChar;
             return htmltree;
         }
 
@@ -90,7 +90,7 @@ namespace EvbeVex.HTML
 			htmlClass.OpenString(HtmlString);
 
 			HtmlTreeManager htmltree = htmlparser.BuildHtmlTree(htmlClass,ref htmlClass.htmlpos);
-            htmltree.htmlsource     = System.Environment.CurrentDirectory;
+            htmltree.htmlsource     = System.Environment.CurrentDirectory + Path.DirectorySeparatorChar;
             return htmltree;
         }
     }

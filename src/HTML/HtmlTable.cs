@@ -215,7 +215,7 @@ namespace EvbeVex.HTML
 						{
 							int colspan = thiscell.colspan;
 							thiscell.cell_width = thiscell.cell_width_html / colspan;
-							while( colspan > 0 )
+							while( colspan > 1 )
 							{
 								HtmlCell thiscell2 = this.Cells(this.current_row, this.current_col + 1);
 								thiscell2.CellCopy(thiscell);

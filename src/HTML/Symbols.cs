@@ -14,7 +14,7 @@ namespace EvbeVex.HTML
 		{
 			string reference = "&" + sym + ";";
 			string decoded = WebUtility.HtmlDecode(reference);
-			if (decoded == reference || decoded.Length == 0)
+			if (decoded == reference)
 			{
 				return 63;
 			}

@@ -36,7 +36,7 @@ namespace org.apache.fop.apps
 					fop.WaitForExit();
 				}
 
-				if (!File.Exists(PdfFileName) || new FileInfo(PdfFileName).Length == 0)
+				if (!File.Exists(PdfFileName))
 				{
 					return null;
 				}

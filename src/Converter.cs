@@ -52,7 +52,7 @@ namespace EvbeVex
 					n = 26;
 					k--;
 				}
-				result = result + LetterValues[k - 1];
+				result = result + ToABC(k);
 			}
 			return result + LetterValues[n - 1];
 		}

@@ -59,10 +59,12 @@ namespace EvbeVex
 					//Write out the PDF
 					byte[] buffer = new byte[retval.Length];
 					Buffer.BlockCopy(retval, 0, buffer, 0, buffer.Length);
-					FileStream FsPdfOut = new FileStream(PdfFileName, FileMode.Create, FileAccess.Write);
-					BinaryWriter bw = new BinaryWriter(FsPdfOut);
-					bw.Write(buffer);
-					bw.Close();
+					using (FileStream FsPdfOut = new FileStream(PdfFileName, FileMode.Create, FileAccess.Write))
+					{
+						BinaryWriter bw = new BinaryWriter(FsPdfOut);
+						bw.Write(buffer);
+						bw.Close();
+					}
 				}
 			}
 			catch
@@ -117,10 +119,12 @@ namespace EvbeVex
 					//Write out the PDF
 					byte[] buffer = new byte[retval.Length];
 					Buffer.BlockCopy(retval, 0, buffer, 0, buffer.Length);
-					FileStream FsPdfOut = new FileStream(PdfFileName, FileMode.Create, FileAccess.Write);
-					BinaryWriter bw = new BinaryWriter(FsPdfOut);
-					bw.Write(buffer);
-					bw.Close();
+					using (FileStream FsPdfOut = new FileStream(PdfFileName, FileMode.Create, FileAccess.Write))
+					{
+						BinaryWriter bw = new BinaryWriter(FsPdfOut);
+						bw.Write(buffer);
+						bw.Close();
+					}
 				}
 			}
 			catch
@@ -172,10 +176,12 @@ namespace EvbeVex
 					//Write out the PDF
 					byte[] buffer = new byte[retval.Length];
 					Buffer.BlockCopy(retval, 0, buffer, 0, buffer.Length);
-					FileStream FsPdfOut = new FileStream(PdfFileName, FileMode.Create, FileAccess.Write);
-					BinaryWriter bw = new BinaryWriter(FsPdfOut);
-					bw.Write(buffer);
-					bw.Close();
+					using (FileStream FsPdfOut = new FileStream(PdfFileName, FileMode.Create, FileAccess.Write))
+					{
+						BinaryWriter bw = new BinaryWriter(FsPdfOut);
+						bw.Write(buffer);
+						bw.Close();
+					}
 				}
 			}
 			catch
@@ -225,10 +231,12 @@ namespace EvbeVex
 					//Write out the PDF
 					byte[] buffer = new byte[retval.Length];
 					Buffer.BlockCopy(retval, 0, buffer, 0, buffer.Length);
-					FileStream FsPdfOut = new FileStream(PdfFileName, FileMode.Create, FileAccess.Write);
-					BinaryWriter bw = new BinaryWriter(FsPdfOut);
-					bw.Write(buffer);
-					bw.Close();
+					using (FileStream FsPdfOut = new FileStream(PdfFileName, FileMode.Create, FileAccess.Write))
+					{
+						BinaryWriter bw = new BinaryWriter(FsPdfOut);
+						bw.Write(buffer);
+						bw.Close();
+					}
 				}
 			}
 			catch

@@ -64,9 +64,14 @@ namespace EvbeVex.FO
 			fonode.level	= marker.level; 
 
 			System.Collections.ArrayList childs =  ((FoTagNode)marker.parent).Childs;
-			// Inserts at the front of the Childs list whatever the marker's position. The new
-			// node's previous link is not set.
-			childs.Insert(0,fonode);
+			// Inserts right before the marker, after the marker's earlier siblings.
+			int index = childs.IndexOf(marker);
+			if (index>0)
+			{
+				((FoCustomNode)childs[index-1]).next	= fonode;
+				fonode.previous	= (FoCustomNode)(childs[index-1]);
+			}
+			childs.Insert(index,fonode);
 
 			fonode.parent			= marker.parent;
 			fonode.next				= marker;

@@ -18,7 +18,7 @@ namespace EvbeVex.HTML
 		/// </summary>
 		public HtmlTreeManager BuildHtmlTree(HtmlClass html, ref int htmlpos)
 		{
-			byte[] htmlByte = html.htmlByte;
+			char[] htmlByte = html.htmlByte;
 			HtmlTreeManager htmltree=new HtmlTreeManager();
 			string substring="";
 
@@ -76,10 +76,10 @@ namespace EvbeVex.HTML
 						}
 					}
 
-					// 38 is '&'. Bytes up to the next ';' (59) form the entity name, which is
-					// emitted as a numeric reference. htmlpos then skips the name and the ';',
-					// e.g. "&amp;" advances 4 more. With no ';', the name runs to the end of the
-					// buffer.
+					// 38 is '&'. Letters, digits and '#' up to the next ';' (59) form the entity
+					// name, which is emitted as a numeric reference. htmlpos then skips the name
+					// and the ';', e.g. "&amp;" advances 4 more. When any other character or the
+					// end of the buffer comes before a ';', the '&' is plain text.
 					if(ch==38) // & symbol
 					{
 						bool done=true;
@@ -90,14 +90,25 @@ namespace EvbeVex.HTML
 							{
 								done=false;
 							}
-							else
+							else if(Char.IsLetterOrDigit(htmlByte[n]) || htmlByte[n]==35) // #
 							{
 								sym+=(char)htmlByte[n];
 							}
+							else
+							{
+								break;
+							}
 						}
 
-						substring += "&#"+Symbols.SymbolToInt(sym).ToString()+";";
-						htmlpos=htmlpos+sym.Length+1;
+						if(done)
+						{
+							substring += "&#38;";
+						}
+						else
+						{
+							substring += "&#"+Symbols.SymbolToInt(sym).ToString()+";";
+							htmlpos=htmlpos+sym.Length+1;
+						}
 						strstart=false;
 						
 					}
@@ -706,9 +717,10 @@ namespace EvbeVex.HTML
 					break;
 
 				case "td":
-					// A cell outside a row gets an implied tr, which in turn may open an implied
-					// table.
-					if(htmltree.ancestry.InThePath("tr")<0)
+				case "th":
+					// A cell outside a row of its own table gets an implied tr, which in turn may
+					// open an implied table.
+					if(htmltree.ancestry.InThePath("tr")<0 || htmltree.ancestry.InThePath("tr")<htmltree.ancestry.InThePath("table"))
 					{
 						TagDispatch(new HtmlTagNode("tr"),html,htmltree);
 					}
@@ -716,6 +728,7 @@ namespace EvbeVex.HTML
 					break;
 
 				case "/td":
+				case "/th":
 					htmltree.CloseNode(htmlnode.name);
 					break;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace EvbeVex.HTML
 {
@@ -42,16 +43,20 @@ namespace EvbeVex.HTML
 			string tstr = "";
 			for( int i = 0; i < width_from_html.Length; i++ )
 			{
-				if( width_from_html[i] >= '0' && width_from_html[i] <= '9' )
+				if( (width_from_html[i] >= '0' && width_from_html[i] <= '9') || width_from_html[i] == '.' )
 				{
 					tstr += width_from_html[i];
 				}
 			}
-			this.cell_width_html = Convert.ToInt32( tstr );
+			// A width with no number in it, such as "auto", gives 0: the cell takes a share of the
+			// free width.
+			double width_value;
+			Double.TryParse( tstr, NumberStyles.Float, CultureInfo.InvariantCulture, out width_value );
+			this.cell_width_html = (int)width_value;
 			
 			if( width_from_html.IndexOf('%') != -1)
 			{
-				this.cell_width_html = (int)( 0.01 * tablewidth * this.cell_width_html);
+				this.cell_width_html = (int)( 0.01 * tablewidth * width_value);
 			}
 			this.cell_width = this.cell_width_html;
 			

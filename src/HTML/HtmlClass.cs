@@ -11,7 +11,7 @@ namespace EvbeVex.HTML
 		public string htmlUrlAddress;
 		public int htmlLength;
 		public int htmlpos;
-		public byte[] htmlByte;
+		public char[] htmlByte;
 		
 		public HtmlClass()
 		{
@@ -57,10 +57,10 @@ namespace EvbeVex.HTML
 				throw new ArgumentException("No data will be written. Please check the file path again.");
 			}
 
-			this.htmlByte = new byte[ this.htmlLength ];
+			this.htmlByte = new char[ this.htmlLength ];
 			for( int i = 0; i < this.htmlLength; i++)
 			{	
-				this.htmlByte[i] = (byte)txt_in_file[i];
+				this.htmlByte[i] = txt_in_file[i];
 			}
 		}
 
@@ -103,10 +103,10 @@ namespace EvbeVex.HTML
 		
 			this.htmlUrlAddress = HtmlUrlAddress;
 			this.htmlLength = txt_in_file.Length;
-			this.htmlByte = new byte[ this.htmlLength ];
+			this.htmlByte = new char[ this.htmlLength ];
 			for( int i = 0; i < this.htmlLength; i++)
 			{	
-				this.htmlByte[i] = (byte)txt_in_file[i];
+				this.htmlByte[i] = txt_in_file[i];
 			}
 		}
 
@@ -131,10 +131,10 @@ namespace EvbeVex.HTML
 				throw new ArgumentException("No data will be written. Stream has no data.");
 			}
 
-			this.htmlByte = new byte[ this.htmlLength ];
+			this.htmlByte = new char[ this.htmlLength ];
 			for( int i = 0; i < this.htmlLength; i++)
 			{	
-				this.htmlByte[i] = (byte)txt_in_file[i];
+				this.htmlByte[i] = txt_in_file[i];
 			}
 		}
 
@@ -146,10 +146,10 @@ namespace EvbeVex.HTML
 				throw new ArgumentException("No data will be written. String is empty.");
 			}
 
-			this.htmlByte = new byte[ this.htmlLength ];
+			this.htmlByte = new char[ this.htmlLength ];
 			for( int i = 0; i < this.htmlLength; i++)
 			{	
-				this.htmlByte[i] = (byte)HtmlString[i];
+				this.htmlByte[i] = HtmlString[i];
 			}
 		}
 
@@ -160,16 +160,17 @@ namespace EvbeVex.HTML
 			string attr_name = "";
 			string attr_value = "";
 			bool quote = false;
+			char quote_char = '\"';
 			eRead whatbyte = eRead.tagname;
 			//Read tag
 			this.htmlpos ++;
 
-			while(this.htmlByte[this.htmlpos] != '>' )
+			while(this.htmlpos < this.htmlLength && this.htmlByte[this.htmlpos] != '>' )
 			{
-				while( quote == true || (this.htmlByte[this.htmlpos] != ' ' && 
+				while( this.htmlpos < this.htmlLength && (quote == true || (!Char.IsWhiteSpace(this.htmlByte[this.htmlpos]) && 
 					this.htmlByte[this.htmlpos] != '=' && 
 					this.htmlByte[this.htmlpos] != '>' && 
-					(tag.name.Length == 0 || this.htmlByte[this.htmlpos] != '/' || this.htmlByte[this.htmlpos + 1] != '>')) )
+					(tag.name.Length == 0 || this.htmlByte[this.htmlpos] != '/' || this.htmlpos + 1 == this.htmlLength || this.htmlByte[this.htmlpos + 1] != '>'))) )
 				{
 					if(this.htmlByte[this.htmlpos] != '\n' && this.htmlByte[this.htmlpos] != '\r')
 					{
@@ -182,13 +183,19 @@ namespace EvbeVex.HTML
 								attr_name += (char)this.htmlByte[this.htmlpos];
 								break;
 							case eRead.attributevalue:
-								if( this.htmlByte[this.htmlpos] == ((byte)'\"') || this.htmlByte[this.htmlpos] == ((byte)'\''))
+								// A value quoted with one kind of quote may hold the other kind.
+								if( quote == false && (this.htmlByte[this.htmlpos] == ((byte)'\"') || this.htmlByte[this.htmlpos] == ((byte)'\'')))
 								{
-									quote = !quote;
+									quote = true;
+									quote_char = this.htmlByte[this.htmlpos];
+								}
+								else if( quote == true && this.htmlByte[this.htmlpos] == quote_char )
+								{
+									quote = false;
 								}
 								else
 								{
-									if( this.htmlByte[this.htmlpos] == ((byte)'\\') )
+									if( this.htmlByte[this.htmlpos] == ((byte)'\\') && this.htmlpos + 1 < this.htmlLength )
 									{
 										this.htmlpos++;
 									}
@@ -207,7 +214,7 @@ namespace EvbeVex.HTML
 				}
 				string spacers = "";
 
-				while( this.htmlByte[this.htmlpos] == ' ' || this.htmlByte[this.htmlpos]	== '=' || this.htmlByte[this.htmlpos] == '/' )
+				while( this.htmlpos < this.htmlLength && (Char.IsWhiteSpace(this.htmlByte[this.htmlpos]) || this.htmlByte[this.htmlpos]	== '=' || this.htmlByte[this.htmlpos] == '/') )
 				{
 					spacers += (char)this.htmlByte[this.htmlpos];
 					this.htmlpos++;
@@ -219,10 +226,20 @@ namespace EvbeVex.HTML
 						whatbyte = eRead.attributename;
 						break;
 					case eRead.attributename:
-						whatbyte = eRead.attributevalue;
+						// A name with no '=' after it has no value: the next word is another name.
+						if( spacers.IndexOf('=') != -1 )
+						{
+							whatbyte = eRead.attributevalue;
+						}
+						else
+						{
+							attr_name = "";
+						}
 						break;
 					case eRead.attributevalue:
+						// An empty value adds nothing, and its name must not run into the next one.
 						whatbyte = eRead.attributename;
+						attr_name = "";
 						break;
 				}
 			}//while

@@ -16,11 +16,10 @@ namespace EvbeVex.HTML
 
 
         /// <summary>
-        /// Reads a style sheet one byte at a time as a three-state machine: selector text, then
-        /// property name, then property value. Each byte is widened to a char, so multi-byte
-        /// characters come out as separate chars.
+        /// Reads a style sheet one char at a time as a three-state machine: selector text, then
+        /// property name, then property value.
         /// </summary>
-        public void CssGetStyles(byte[] cssByte, HtmlCssStyles CssStyles)
+        public void CssGetStyles(char[] cssByte, HtmlCssStyles CssStyles)
         {
             int i_max = cssByte.Length;
             int i = 0;
@@ -41,7 +40,7 @@ namespace EvbeVex.HTML
 
                 // Line breaks are dropped wherever they fall, so a value split across lines is
                 // joined without a space.
-                switch (cssByte[i])
+                switch ((int)cssByte[i])
                 {
                     case 10:    //LineFeed
                         jump = true;
@@ -111,13 +110,14 @@ namespace EvbeVex.HTML
                         jump = true;
                         break;
                     // Only the first colon switches name to value. Later colons, as in
-                    // "url(http:...)", fall through and are not added to the value either.
+                    // "url(http:...)", fall through and are not added to the value either. In a
+                    // selector, as in "a:hover", the colon is kept.
                     case 58:    //:   comutator     (*p name *p value)
                         if (read_now == ReadNow.property_name)
                         {
                             read_now = ReadNow.property_value;
                         }
-                        jump = true;
+                        jump = read_now != ReadNow.selector;
                         break;
                     case 59:    //;   delimitador    (*p name *p value;)
                         // Names and values are trimmed and lowercased before they are stored,

@@ -11,7 +11,7 @@ namespace EvbeVex.HTML
         public String cssFileName;
 
         public int cssLength;
-        public byte[] cssByte;
+        public char[] cssByte;
 		
 		HtmlCssParser cssparser;
 
@@ -48,12 +48,10 @@ namespace EvbeVex.HTML
 				info.Close();
 
 				cssLength = cssString.Length;
-				cssByte   = new byte[cssLength];
+				cssByte   = new char[cssLength];
 				for (int i=0; i<cssLength; i++)
 				{
-					// Each char is cut to its low byte, so characters above 255 become different
-					// bytes.
-					cssByte[i] = (byte)cssString[i];
+					cssByte[i] = cssString[i];
 				}
 			}
 		}

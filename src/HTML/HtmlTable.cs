@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 
 namespace EvbeVex.HTML
 {
@@ -48,15 +49,21 @@ namespace EvbeVex.HTML
             string tstr = "";
             for (int i = 0; i < width_from_html.Length; i++)
             {
-                if (width_from_html[i] >= '0' && width_from_html[i] <= '9')
+                if ((width_from_html[i] >= '0' && width_from_html[i] <= '9') || width_from_html[i] == '.')
                 {
                     tstr += width_from_html[i];
                 }
             }
-            int table_width = Convert.ToInt32(tstr);
+            // A width with no number in it, such as "auto", leaves the table as wide as its area.
+            double width_value;
+            if (!Double.TryParse(tstr, NumberStyles.Float, CultureInfo.InvariantCulture, out width_value))
+            {
+                return;
+            }
+            int table_width = (int)width_value;
             if (width_from_html.IndexOf('%') != -1)
             {
-                table_width = (int)(0.01 * areawidth * table_width);
+                table_width = (int)(0.01 * areawidth * width_value);
             }
             if (table_width < this.table_width)
             {
@@ -180,6 +187,7 @@ namespace EvbeVex.HTML
 						}
 						break;
 					case "td":
+					case "th":
 						this.current_col ++;
 						if( this.current_row > 0 )
 						{
@@ -202,13 +210,15 @@ namespace EvbeVex.HTML
 							{
 								thiscell.ReadWidth( attr_td.v, this.table_width );
 							}
-							if( String.Compare( attr_td.n, "rowspan", true) == 0 )
+							// A span that is not a whole number leaves the cell spanning one row or column.
+							int span;
+							if( String.Compare( attr_td.n, "rowspan", true) == 0 && Int32.TryParse( attr_td.v, out span ) )
 							{
-								thiscell.rowspan = Math.Min( Convert.ToInt32( attr_td.v ), 65534 );
+								thiscell.rowspan = Math.Min( span, 65534 );
 							}
-							if( String.Compare( attr_td.n, "colspan", true) == 0 )
+							if( String.Compare( attr_td.n, "colspan", true) == 0 && Int32.TryParse( attr_td.v, out span ) )
 							{
-								thiscell.colspan = Math.Min( Convert.ToInt32( attr_td.v ), 1000 );
+								thiscell.colspan = Math.Min( span, 1000 );
 							}
 						}
 						if( thiscell.colspan > 1 )

@@ -903,6 +903,7 @@ namespace EvbeVex.HTML
 						fotree.CloseNode("/fo:table-row");
 						break;
 					case "td":
+					case "th":
 
 						FoTagNode td = new FoTagNode("fo:table-cell");
 						td.AddAttribute("padding-start","1px");
@@ -955,6 +956,7 @@ namespace EvbeVex.HTML
 						
 						break;
 					case "/td":
+					case "/th":
 						fotree.CloseNode("/fo:table-cell");
 						break;
 					default :

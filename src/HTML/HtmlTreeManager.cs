@@ -48,7 +48,15 @@ namespace EvbeVex.HTML
 		{
 			htmlnode.id = this.GetNewId();
 			htmlnode.level = marker.level;
-			((HtmlTagNode)this.marker.parent).Childs.Insert( 0, htmlnode );
+			// The new node goes right before the marker, after the marker's earlier siblings.
+			ArrayList t = ((HtmlTagNode)this.marker.parent).Childs;
+			int index = t.IndexOf( this.marker );
+			if( index > 0 )
+			{
+				((HtmlCustomNode)t[ index - 1 ]).next = htmlnode;
+				htmlnode.previous = (HtmlCustomNode)t[ index - 1 ];
+			}
+			t.Insert( index, htmlnode );
 			htmlnode.parent = this.marker.parent;
 			htmlnode.next = this.marker;
 			this.marker.previous = htmlnode;
@@ -95,6 +103,11 @@ namespace EvbeVex.HTML
 		public void CloseNode(string tagname)
 		{
 			tagname = tagname.Remove(0, 1); //remove "/"
+			// A close tag with no open tag of its name closes nothing.
+			if( this.ancestry.InThePath(tagname) < 0 )
+			{
+				return;
+			}
 			bool Stop = false;
 			while( this.marker.id != 0 && Stop != true )
 			{

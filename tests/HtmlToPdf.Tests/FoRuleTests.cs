@@ -45,6 +45,17 @@ namespace HtmlToPdf.Tests
 			Assert.Contains(">a  b\n  c</fo:block>", fo);
 			Assert.Contains("<fo:inline font-family=\"Courier New\" color=\"#00aa00\">f</fo:inline>", fo);
 			Assert.Contains("&#60;&#38;&#169;&#65;&#66;&#63;", fo);
+
+			// A bare '&' is text; a close tag with nothing open of its name closes nothing; an
+			// empty or missing value, a line break in a tag and the other quote inside a value
+			// leave the other attributes alone; characters keep their code; a tag may end the input.
+			fo = Fo("<p>Fish & chips, AT&T</p></p><img alt=\"\" src=\"a.png\"><font\nface=\"Ann's\" nowrap color=\"red\">x</font>"
+				+ "<p>Привет</p><p>end <b");
+			Assert.Contains("<fo:block>Fish &#38; chips, AT&#38;T</fo:block><fo:external-graphic src=", fo);
+			Assert.Contains("a.png\" />", fo);
+			Assert.Contains("<fo:inline font-family=\"Ann's\" color=\"red\">x</fo:inline>", fo);
+			Assert.Contains("<fo:block>Привет</fo:block><fo:block>end <fo:inline font-weight=\"bold\" /></fo:block>", fo);
+			Assert.Single(Regex.Matches(fo, "<fo:root"));
 		}
 
 		[Fact]
@@ -92,6 +103,16 @@ namespace HtmlToPdf.Tests
 				+ "<table><tr><td>y</td></tr></table>");
 			Assert.Equal(new[] { "400.00px", "396.00px", FoPage.GetPageAreaWidth() + ".00px" }, ColumnWidths(fo));
 			Assert.Equal(FoPage.GetPageAreaWidth(), FoPage.area_width);
+
+			// Header cells are cells; widths without a number and spans that are not whole numbers
+			// are left out, decimals count; a cell in a nested table gets a row of its own.
+			fo = Fo("<table width=\"auto\"><tr><th width=\"auto\">h</th><th width=\"25.5%\" colspan=\"two\">k</th></tr></table>"
+				+ "<table><tr><td>out<table><td>in</td></table></td></tr></table>");
+			int area = FoPage.GetPageAreaWidth();
+			int share = (int)(0.01 * area * 25.5);
+			Assert.Equal(new[] { (area - share) + ".00px", share + ".00px", area + ".00px", (area - 4) + ".00px" }, ColumnWidths(fo));
+			Assert.Contains("<fo:block>h</fo:block></fo:table-cell>", fo);
+			Assert.Matches("<fo:table-row><fo:table-cell [^>]*><fo:block>in</fo:block></fo:table-cell></fo:table-row>", fo);
 		}
 
 		[Fact]

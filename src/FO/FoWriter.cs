@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace EvbeVex.FO
 {
@@ -20,8 +21,9 @@ namespace EvbeVex.FO
 			{
 				for(int i = 0; i < fonode.Attributes.Count; i++)
 				{
+					// A '&' that starts no reference, as in "?a=1&b=2", is written as a reference.
 					atts = atts + " " + ((AttributeClass)fonode.Attributes[i]).n + 
-						"=\"" + ((AttributeClass)fonode.Attributes[i]).v + "\"";
+						"=\"" + Regex.Replace(((AttributeClass)fonode.Attributes[i]).v, "&(?![A-Za-z0-9#]+;)", "&#38;") + "\"";
 				}
 			}
 			return atts;

@@ -119,13 +119,14 @@ namespace HtmlToPdf.Tests
 		public void LinksAndPictures_NamesHrefsAndSources()
 		{
 			string fo = Fo("<a name=\"top\">Top</a><a href=\"#top\">up</a><a href=\"http://example.org/x\">out</a>"
-				+ "<img src=\"blank.gif\"><img src=\"pic.png\">");
+				+ "<img src=\"blank.gif\"><img src=\"pic.png\"><a href=\"/find?a=1&b=2&amp;c=3\">find</a>");
 
 			Assert.Contains("<fo:inline id=\"top\">Top</fo:inline>", fo);
 			Assert.Contains("internal-destination=\"top\">up</fo:basic-link>", fo);
 			Assert.Contains("external-destination=\"http://example.org/x\">out</fo:basic-link>", fo);
 			Assert.Contains("<fo:external-graphic /><fo:external-graphic src=\""
 				+ new Uri(Path.Combine(Environment.CurrentDirectory, "pic.png")) + "\" />", fo);
+			Assert.Contains("external-destination=\"/find?a=1&#38;b=2&amp;c=3\">find", fo);
 		}
 
 		[Fact]

@@ -19,7 +19,7 @@ namespace EvbeVex
 								 };
 			// convert values to ROME char
 			int[] RomeValues = { 1, 4, 5, 9, 10, 40, 50, 90, 100, 400, 500, 900, 1000 };
-			int RomeCounter = 12;
+			int RomeCounter = RomeValues.Length - 1;
 			while (n > 0)
 			{
 				while (RomeValues[RomeCounter] > n)

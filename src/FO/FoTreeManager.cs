@@ -91,7 +91,7 @@ namespace EvbeVex.FO
 			// from the root.
 			fonode.level	= marker.level+1;
 
-			System.Collections.ArrayList childs =  ((FoTagNode)marker).Childs;
+			System.Collections.ArrayList childs =  marker.Childs;
 			if (childs.Count>0)
 			{
 				((FoCustomNode)childs[childs.Count-1]).next		= fonode;

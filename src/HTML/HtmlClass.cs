@@ -177,14 +177,14 @@ namespace EvbeVex.HTML
 						switch( whatbyte )
 						{
 							case eRead.tagname:
-								tag.name += (char)this.htmlByte[this.htmlpos];
+								tag.name += this.htmlByte[this.htmlpos];
 								break;
 							case eRead.attributename:
-								attr_name += (char)this.htmlByte[this.htmlpos];
+								attr_name += this.htmlByte[this.htmlpos];
 								break;
 							case eRead.attributevalue:
 								// A value quoted with one kind of quote may hold the other kind.
-								if( quote == false && (this.htmlByte[this.htmlpos] == ((byte)'\"') || this.htmlByte[this.htmlpos] == ((byte)'\'')))
+								if( quote == false && (this.htmlByte[this.htmlpos] == '\"' || this.htmlByte[this.htmlpos] == '\''))
 								{
 									quote = true;
 									quote_char = this.htmlByte[this.htmlpos];
@@ -195,11 +195,11 @@ namespace EvbeVex.HTML
 								}
 								else
 								{
-									if( this.htmlByte[this.htmlpos] == ((byte)'\\') && this.htmlpos + 1 < this.htmlLength )
+									if( this.htmlByte[this.htmlpos] == '\\' && this.htmlpos + 1 < this.htmlLength )
 									{
 										this.htmlpos++;
 									}
-									attr_value += (char)this.htmlByte[this.htmlpos];
+									attr_value += this.htmlByte[this.htmlpos];
 								}
 								break;
 						}//switch
@@ -216,7 +216,7 @@ namespace EvbeVex.HTML
 
 				while( this.htmlpos < this.htmlLength && (Char.IsWhiteSpace(this.htmlByte[this.htmlpos]) || this.htmlByte[this.htmlpos]	== '=' || this.htmlByte[this.htmlpos] == '/') )
 				{
-					spacers += (char)this.htmlByte[this.htmlpos];
+					spacers += this.htmlByte[this.htmlpos];
 					this.htmlpos++;
 				}
                 

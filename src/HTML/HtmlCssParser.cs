@@ -40,17 +40,17 @@ namespace EvbeVex.HTML
 
                 // Line breaks are dropped wherever they fall, so a value split across lines is
                 // joined without a space.
-                switch ((int)cssByte[i])
+                switch (cssByte[i])
                 {
-                    case 10:    //LineFeed
+                    case '\n':
                         jump = true;
                         break;
-                    case 13:    //Carriage Return
+                    case '\r':
                         jump = true;
                         break;
 
 
-                    case 123:   //{
+                    case '{':
                         s_selector = s_selector.Trim();
                         // Spaces, commas, dots and hashes all count as separators, so "div.note,
                         // p" gives the names "div", "note" and "p". Descendant, class and id parts
@@ -94,7 +94,7 @@ namespace EvbeVex.HTML
                         read_now = ReadNow.property_name;
                         jump = true;
                         break;
-                    case 125:   //}
+                    case '}':
                         // Saves a declaration that has no closing ";", such as "color:red}". A "}"
                         // right after a ";" saves nothing.
                         if (s_propertyname.Trim() != "" || s_propertyvalue.Trim() != "")
@@ -112,14 +112,14 @@ namespace EvbeVex.HTML
                     // Only the first colon switches name to value. Later colons, as in
                     // "url(http:...)", fall through and are not added to the value either. In a
                     // selector, as in "a:hover", the colon is kept.
-                    case 58:    //:   comutator     (*p name *p value)
+                    case ':':   // comutator     (*p name *p value)
                         if (read_now == ReadNow.property_name)
                         {
                             read_now = ReadNow.property_value;
                         }
                         jump = read_now != ReadNow.selector;
                         break;
-                    case 59:    //;   delimitador    (*p name *p value;)
+                    case ';':   // delimitador    (*p name *p value;)
                         // Names and values are trimmed and lowercased before they are stored,
                         // which also lowercases case-sensitive values such as file names.
                         if (s_propertyname.Trim() != "" || s_propertyvalue.Trim() != "")
@@ -134,9 +134,9 @@ namespace EvbeVex.HTML
                         s_propertyvalue = "";
                         jump = true;
                         break;
-                    // The "|" byte has no handling of its own and is added to the current text
-                    // like any other byte.
-                    case 124:   // | scope selector
+                    // The "|" character has no handling of its own and is added to the current
+                    // text like any other character.
+                    case '|':   // scope selector
                         
                         break;
 
@@ -149,13 +149,13 @@ namespace EvbeVex.HTML
                     switch (read_now)
                     {
                         case ReadNow.selector:
-                            s_selector += (char)cssByte[i];
+                            s_selector += cssByte[i];
                             break;
                         case ReadNow.property_name:
-                            s_propertyname += (char)cssByte[i];
+                            s_propertyname += cssByte[i];
                             break;
                         case ReadNow.property_value:
-                            s_propertyvalue += (char)cssByte[i];
+                            s_propertyvalue += cssByte[i];
                             break;
                         default:
                             break;

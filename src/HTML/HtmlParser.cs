@@ -24,9 +24,9 @@ namespace EvbeVex.HTML
 
 			for(;htmlpos<html.htmlLength;htmlpos++)
 			{
-				// 60 is '<'; the tag read here is routed through TagDispatch so missing parents
-				// are supplied.
-				if(htmlByte[htmlpos]==60)
+				// The tag read here is routed through TagDispatch so missing parents are
+				// supplied.
+				if(htmlByte[htmlpos]=='<')
 				{
 					//this is a tag. read it
 					HtmlTagNode attribute_unit=html.TagRead();
@@ -37,16 +37,16 @@ namespace EvbeVex.HTML
 					// if there's new line character (CRLF) at the start of the text, remove it
 					bool strstart=true;	
 
-					char ch=(char)htmlByte[htmlpos];
+					char ch=htmlByte[htmlpos];
 					// Outside pre, a line break turns into a space when text is pending and is
 					// dropped otherwise. Inside pre it is kept.
-					if(ch==0x0a || ch==0x0d) // CRLF
+					if(ch=='\n' || ch=='\r') // CRLF
 					{
 						if(!no_wrap)
 						{
 							if(substring.Trim().Length>0)
 							{
-								ch=(char)32;
+								ch=' ';
 							}
 							else
 							{
@@ -57,13 +57,13 @@ namespace EvbeVex.HTML
 					
 					// Once text is pending, runs of spaces collapse to one outside pre; inside pre
 					// every space is kept.
-					if(ch==(char)32)   // blank space.
+					if(ch==' ')   // blank space.
 					{
 						if(substring.Length>0)
 						{
 							if(!no_wrap)
 							{
-								if(substring[substring.Length-1]!=(char)32)
+								if(substring[substring.Length-1]!=' ')
 								{
 									substring+=ch;
 								}
@@ -76,23 +76,23 @@ namespace EvbeVex.HTML
 						}
 					}
 
-					// 38 is '&'. Letters, digits and '#' up to the next ';' (59) form the entity
+					// Letters, digits and '#' after a '&' up to the next ';' form the entity
 					// name, which is emitted as a numeric reference. htmlpos then skips the name
 					// and the ';', e.g. "&amp;" advances 4 more. When any other character or the
 					// end of the buffer comes before a ';', the '&' is plain text.
-					if(ch==38) // & symbol
+					if(ch=='&') // & symbol
 					{
 						bool done=true;
 						string sym="";
 						for(int n=htmlpos+1;n<htmlByte.Length && done!=false;n++)
 						{
-							if(htmlByte[n]==59) // ;
+							if(htmlByte[n]==';')
 							{
 								done=false;
 							}
-							else if(Char.IsLetterOrDigit(htmlByte[n]) || htmlByte[n]==35) // #
+							else if(Char.IsLetterOrDigit(htmlByte[n]) || htmlByte[n]=='#')
 							{
-								sym+=(char)htmlByte[n];
+								sym+=htmlByte[n];
 							}
 							else
 							{
@@ -125,7 +125,7 @@ namespace EvbeVex.HTML
 					// never becomes a node.
 					if(htmlpos+1<html.htmlLength)
 					{
-						if(htmlByte[htmlpos+1]==60 && substring.Trim()!="")
+						if(htmlByte[htmlpos+1]=='<' && substring.Trim()!="")
 						{
 							addstring=true;
 						}

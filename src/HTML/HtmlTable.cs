@@ -155,7 +155,7 @@ namespace EvbeVex.HTML
 			{
 				for( int i = 0; i < this.cols; i++)
 				{
-					double width_factor = (double)free_width / (double)widths_count * (int)this.widths[i];
+					double width_factor = (double)free_width / widths_count * (int)this.widths[i];
 					this.widths[i] = (int)((int)this.widths[i] + width_factor);
 				}
 			}

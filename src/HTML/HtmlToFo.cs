@@ -1,5 +1,4 @@
 using System;
-using System.Xml.XPath;
 using System.Collections;
 using System.IO;
 using EvbeVex.FO;
@@ -26,7 +25,7 @@ namespace EvbeVex.HTML
 			CssStyles = new HtmlCssStyles();
 
 			HtmlTreeScan scanner = new HtmlTreeScan();
-			scanner.Start(htmltree.root as HtmlCustomNode);
+			scanner.Start(htmltree.root);
 			// Walks the HTML tree depth first. Each opening visit emits FO start nodes, and each
 			// MoveToParent visit emits the matching closes, so the FO nesting mirrors the HTML
 			// nesting.
@@ -47,7 +46,7 @@ namespace EvbeVex.HTML
 						// closed, for example for empty p or td.
 						if (((HtmlTagNode) scanner.cursor).Childs.Count == 0)
 						{
-							TagDispatch((HtmlCustomNode) scanner.cursor, htmltree, eHtmlTreeScanDirection.MoveToParent);
+							TagDispatch(scanner.cursor, htmltree, eHtmlTreeScanDirection.MoveToParent);
 						}
 					}
 					else

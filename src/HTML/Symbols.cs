@@ -16,7 +16,7 @@ namespace EvbeVex.HTML
 			string decoded = WebUtility.HtmlDecode(reference);
 			if (decoded == reference)
 			{
-				return 63;
+				return '?';
 			}
 			return Char.ConvertToUtf32(decoded, 0);
 		}

@@ -60,13 +60,13 @@ namespace EvbeVex.FO
 
     internal class AttributeClass
     {
-        public string      n;
-        public string      v;
+        public string      name;
+        public string      value;
 
         public AttributeClass(string Name, string Value)
         {
-            n = Name;
-            v = Value;
+            name = Name;
+            value = Value;
         }
 
 	}

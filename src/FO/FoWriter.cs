@@ -22,8 +22,8 @@ namespace EvbeVex.FO
 				for(int i = 0; i < fonode.Attributes.Count; i++)
 				{
 					// A '&' that starts no reference, as in "?a=1&b=2", is written as a reference.
-					atts = atts + " " + ((AttributeClass)fonode.Attributes[i]).n + 
-						"=\"" + Regex.Replace(((AttributeClass)fonode.Attributes[i]).v, "&(?![A-Za-z0-9#]+;)", "&#38;") + "\"";
+					atts = atts + " " + ((AttributeClass)fonode.Attributes[i]).name + 
+						"=\"" + Regex.Replace(((AttributeClass)fonode.Attributes[i]).value, "&(?![A-Za-z0-9#]+;)", "&#38;") + "\"";
 				}
 			}
 			return atts;

@@ -113,9 +113,9 @@ namespace EvbeVex.HTML
 			for(int n=0;n<no_of_attributes;n++)
 			{
 				AttributeClass attribute_unit=(AttributeClass)((htmlnode as HtmlTagNode).Attributes[n]);
-				if(attribute_unit.n.ToLower()=="class")
+				if(attribute_unit.name.ToLower()=="class")
 				{
-					StyleDispatch(attribute_unit.v,fotree);
+					StyleDispatch(attribute_unit.value,fotree);
 				}
 			}
 		}

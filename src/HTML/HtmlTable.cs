@@ -206,17 +206,17 @@ namespace EvbeVex.HTML
 						for( int i = 0; i < ((HtmlTagNode)htmlnode).Attributes.Count; i++ )
 						{
 							AttributeClass attr_td = (AttributeClass)((HtmlTagNode)htmlnode).Attributes[i];
-							if( String.Compare( attr_td.n, "width", true) == 0 )
+							if( String.Compare( attr_td.name, "width", true) == 0 )
 							{
-								thiscell.ReadWidth( attr_td.v, this.table_width );
+								thiscell.ReadWidth( attr_td.value, this.table_width );
 							}
 							// A span that is not a whole number leaves the cell spanning one row or column.
 							int span;
-							if( String.Compare( attr_td.n, "rowspan", true) == 0 && Int32.TryParse( attr_td.v, out span ) )
+							if( String.Compare( attr_td.name, "rowspan", true) == 0 && Int32.TryParse( attr_td.value, out span ) )
 							{
 								thiscell.rowspan = Math.Min( span, 65534 );
 							}
-							if( String.Compare( attr_td.n, "colspan", true) == 0 && Int32.TryParse( attr_td.v, out span ) )
+							if( String.Compare( attr_td.name, "colspan", true) == 0 && Int32.TryParse( attr_td.value, out span ) )
 							{
 								thiscell.colspan = Math.Min( span, 1000 );
 							}

@@ -4,12 +4,12 @@ namespace EvbeVex.HTML
 {
 	internal class AttributeClass
 	{
-		public string n;
-		public string v;
+		public string name;
+		public string value;
 		public AttributeClass(string Name, string Value)
 		{
-			n = Name;
-			v = Value;
+			name = Name;
+			value = Value;
 		}
 	}
 	

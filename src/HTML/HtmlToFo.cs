@@ -119,13 +119,13 @@ namespace EvbeVex.HTML
 						for (int i=0; i<((HtmlTagNode) htmlnode).Attributes.Count; i++)
 						{
 							AttributeClass attrib = (AttributeClass) ((HtmlTagNode) htmlnode).Attributes[i];
-							if (attrib.n.ToLower() == "href") 
+							if (attrib.name.ToLower() == "href") 
 							{
 								// Relative hrefs are resolved against the source document's
 								// location. Only links ending in .css are loaded, and their rules
 								// are merged into the shared style set that every later tag lookup
 								// uses.
-								Uri uri = new Uri(new Uri(htmltree.htmlsource),attrib.v);
+								Uri uri = new Uri(new Uri(htmltree.htmlsource),attrib.value);
 								if (Path.GetExtension(uri.ToString()).ToLower() == ".css") 
 								{
 									HtmlCssReader reader = new HtmlCssReader(uri.AbsolutePath);
@@ -415,9 +415,9 @@ namespace EvbeVex.HTML
 						for (int i=0; i<((HtmlTagNode) htmlnode).Attributes.Count; i++)
 						{
 							AttributeClass attrib = (AttributeClass) ((HtmlTagNode) htmlnode).Attributes[i];
-							if (attrib.n.ToLower() == "src") 
+							if (attrib.name.ToLower() == "src") 
 							{
-								Uri uri = new Uri(new Uri(htmltree.htmlsource),attrib.v);
+								Uri uri = new Uri(new Uri(htmltree.htmlsource),attrib.value);
 								// Sources containing "blank" or "empty" anywhere, in any case, get
 								// no src attribute. The graphic element is still emitted.
 								if ((uri.ToString().ToLower().IndexOf("blank")<0)&& (uri.ToString().ToLower().IndexOf("empty")<0)) 
@@ -425,17 +425,17 @@ namespace EvbeVex.HTML
 									img.AddAttribute("src", uri.ToString());
 								}
 							}
-							else if (attrib.n.ToLower() == "width") 
+							else if (attrib.name.ToLower() == "width") 
 							{
 								// Width and height values are given a "px" suffix, so they are
 								// expected to be bare numbers.
-								img.AddAttribute("width", attrib.v + "px");
-								img.AddAttribute("content-width", attrib.v + "px");
+								img.AddAttribute("width", attrib.value + "px");
+								img.AddAttribute("content-width", attrib.value + "px");
 							}
-							else if (attrib.n.ToLower() == "height") 
+							else if (attrib.name.ToLower() == "height") 
 							{
-								img.AddAttribute("height", attrib.v + "px");
-								img.AddAttribute("content-height", attrib.v + "px");
+								img.AddAttribute("height", attrib.value + "px");
+								img.AddAttribute("content-height", attrib.value + "px");
 							}
 						}
 						fotree.Add(img);
@@ -450,11 +450,11 @@ namespace EvbeVex.HTML
 						for (int i=0; i<((HtmlTagNode) htmlnode).Attributes.Count; i++)
 						{
 							AttributeClass attrib = (AttributeClass) ((HtmlTagNode) htmlnode).Attributes[i];
-							if (attrib.n.ToLower() == "name")
+							if (attrib.name.ToLower() == "name")
 							{
 								is_destination = true;
 								FoTagNode a_destination = new FoTagNode("fo:inline");
-								a_destination.AddAttribute("id", attrib.v);
+								a_destination.AddAttribute("id", attrib.value);
 								fotree.Add(a_destination);
 							}
 						}
@@ -468,18 +468,18 @@ namespace EvbeVex.HTML
 							for (int i=0; i<((HtmlTagNode) htmlnode).Attributes.Count; i++)
 							{
 								AttributeClass attrib = (AttributeClass) ((HtmlTagNode) htmlnode).Attributes[i];
-								if (attrib.n.ToLower() == "href")
+								if (attrib.name.ToLower() == "href")
 								{
 									// An href starting with '#' points to an id made by an a name
 									// in this document, so the '#' is stripped. Any other href is
 									// passed on as an external link unchanged.
-									if (attrib.v.Length > 0 && attrib.v[0] == '#')
+									if (attrib.value.Length > 0 && attrib.value[0] == '#')
 									{
-										a_link.AddAttribute("internal-destination", attrib.v.Substring(1));
+										a_link.AddAttribute("internal-destination", attrib.value.Substring(1));
 									}
 									else
 									{
-										a_link.AddAttribute("external-destination", attrib.v);
+										a_link.AddAttribute("external-destination", attrib.value);
 									}
 								}
 							}
@@ -498,7 +498,7 @@ namespace EvbeVex.HTML
 						for (int i=0; (i<((HtmlTagNode) htmlnode).Attributes.Count)&&(is_link!=false);i++)
 						{
 							AttributeClass attrib = (AttributeClass) ((HtmlTagNode) htmlnode).Attributes[i];
-							if (attrib.n.ToLower() == "name")
+							if (attrib.name.ToLower() == "name")
 							{
 								is_link = false;
 							}
@@ -517,17 +517,17 @@ namespace EvbeVex.HTML
 						for (int i=0; i<((HtmlTagNode) htmlnode).Attributes.Count; i++)
 						{
 							AttributeClass attrib = (AttributeClass) ((HtmlTagNode) htmlnode).Attributes[i];
-							if (attrib.n.ToLower() == "face")
+							if (attrib.name.ToLower() == "face")
 							{
-								font_inline.AddAttribute("font-family", attrib.v);
+								font_inline.AddAttribute("font-family", attrib.value);
 							}
-							else if (attrib.n.ToLower() == "size")
+							else if (attrib.name.ToLower() == "size")
 							{
-								font_inline.AddAttribute("font-size", attrib.v);
+								font_inline.AddAttribute("font-size", attrib.value);
 							}							
-							else if (attrib.n.ToLower() == "color")
+							else if (attrib.name.ToLower() == "color")
 							{
-								font_inline.AddAttribute("color", attrib.v);
+								font_inline.AddAttribute("color", attrib.value);
 							}
 						}
 						fotree.Add(font_inline);
@@ -659,9 +659,9 @@ namespace EvbeVex.HTML
 						for (int i=0; i<((HtmlTagNode) htmlnode).Attributes.Count; i++)
 						{
 							AttributeClass attrib = (AttributeClass) ((HtmlTagNode) htmlnode).Attributes[i];
-							if (attrib.n.ToLower() == "type")
+							if (attrib.name.ToLower() == "type")
 							{
-								((HtmlList) Lists[Lists.Count-1]).list_type = attrib.v[0];
+								((HtmlList) Lists[Lists.Count-1]).list_type = attrib.value[0];
 							}
 						}
 
@@ -682,19 +682,19 @@ namespace EvbeVex.HTML
 						for (int i=0; i<((HtmlTagNode) htmlnode).Attributes.Count; i++)
 						{
 							AttributeClass attrib = (AttributeClass) ((HtmlTagNode) htmlnode).Attributes[i];
-							if (attrib.n.ToLower() == "type")
+							if (attrib.name.ToLower() == "type")
 							{
 								// Type values are compared without regard to case. A value not in
 								// this list leaves the default bullet in place.
-								if (attrib.v.ToLower() == "bullet")
+								if (attrib.value.ToLower() == "bullet")
 								{
 									((HtmlList) Lists[Lists.Count-1]).list_type = '•';
 								}
-								if (attrib.v.ToLower() == "circle")
+								if (attrib.value.ToLower() == "circle")
 								{
 									((HtmlList) Lists[Lists.Count-1]).list_type = '°';
 								}
-								if (attrib.v.ToLower() == "square")
+								if (attrib.value.ToLower() == "square")
 								{
 									((HtmlList) Lists[Lists.Count-1]).list_type = '■';
 								}
@@ -819,13 +819,13 @@ namespace EvbeVex.HTML
 						for (int i=0; i<((HtmlTagNode) htmlnode).Attributes.Count; i++)
 						{
 							AttributeClass attrib = (AttributeClass) ((HtmlTagNode) htmlnode).Attributes[i];
-							if (attrib.n.ToLower() == "width")
+							if (attrib.name.ToLower() == "width")
 							{
-								currenttable.ReadWidth(attrib.v, FoPage.area_width);
+								currenttable.ReadWidth(attrib.value, FoPage.area_width);
 							}
-							if (attrib.n.ToLower() == "border")
+							if (attrib.name.ToLower() == "border")
 							{
-								if (attrib.v.ToLower() == "visible")
+								if (attrib.value.ToLower() == "visible")
 								{
 									currenttable.table_border = 0.5;
 								}
@@ -834,19 +834,19 @@ namespace EvbeVex.HTML
 									// The border width is halved, probably because adjacent cells
 									// each draw their own border. "visible" maps to 0.5. A value
 									// that is not numeric throws here.
-									currenttable.table_border = Convert.ToDouble(attrib.v)/2;
+									currenttable.table_border = Convert.ToDouble(attrib.value)/2;
 								}
 							}
-							if (attrib.n.ToLower() == "bgcolor")
+							if (attrib.name.ToLower() == "bgcolor")
 							{
-								table.AddAttribute("background-color",attrib.v);
+								table.AddAttribute("background-color",attrib.value);
 							}
-							if (attrib.n.ToLower() == "cellpadding")
+							if (attrib.name.ToLower() == "cellpadding")
 							{
-								table.AddAttribute("padding-before",attrib.v);
-								table.AddAttribute("padding-after",attrib.v);
-								table.AddAttribute("padding-start",attrib.v);
-								table.AddAttribute("padding-end",attrib.v);
+								table.AddAttribute("padding-before",attrib.value);
+								table.AddAttribute("padding-after",attrib.value);
+								table.AddAttribute("padding-start",attrib.value);
+								table.AddAttribute("padding-end",attrib.value);
 							}
 						}
 
@@ -916,17 +916,17 @@ namespace EvbeVex.HTML
 						for (int i=0; i<((HtmlTagNode) htmlnode).Attributes.Count; i++)
 						{
 							AttributeClass attrib = (AttributeClass) ((HtmlTagNode) htmlnode).Attributes[i];
-							if (attrib.n.ToLower() == "colspan")
+							if (attrib.name.ToLower() == "colspan")
 							{
-								td.AddAttribute("number-columns-spanned",attrib.v);
+								td.AddAttribute("number-columns-spanned",attrib.value);
 							}
-							if (attrib.n.ToLower() == "rowspan")
+							if (attrib.name.ToLower() == "rowspan")
 							{
-								td.AddAttribute("number-rows-spanned",attrib.v);
+								td.AddAttribute("number-rows-spanned",attrib.value);
 							}
-							if (attrib.n.ToLower() == "bgcolor")
+							if (attrib.name.ToLower() == "bgcolor")
 							{
-								td.AddAttribute("background-color",attrib.v);
+								td.AddAttribute("background-color",attrib.value);
 							}
 						
 						}

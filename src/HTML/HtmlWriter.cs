@@ -25,7 +25,7 @@ namespace EvbeVex.HTML
 			{
 				// Values are written as they are, without escaping, so a value holding a double
 				// quote breaks the markup that is written.
-				atributes += ((AttributeClass)htmlnode.Attributes[i]).n + "=\"" + ((AttributeClass)htmlnode.Attributes[i]).v + "\" ";
+				atributes += ((AttributeClass)htmlnode.Attributes[i]).name + "=\"" + ((AttributeClass)htmlnode.Attributes[i]).value + "\" ";
 			}
 
 			if (atributes.Length>0)

@@ -11,7 +11,7 @@ namespace EvbeVex.HTML
 		public string htmlUrlAddress;
 		public int htmlLength;
 		public int htmlpos;
-		public char[] htmlByte;
+		public char[] htmlChars;
 		
 		public HtmlClass()
 		{
@@ -19,7 +19,7 @@ namespace EvbeVex.HTML
 			this.htmlUrlAddress = "";
 			this.htmlLength = 0;
 			this.htmlpos = 0;
-			this.htmlByte = null;
+			this.htmlChars = null;
 		}
 
 		public static void CheckFile(string path)
@@ -57,10 +57,10 @@ namespace EvbeVex.HTML
 				throw new ArgumentException("No data will be written. Please check the file path again.");
 			}
 
-			this.htmlByte = new char[ this.htmlLength ];
+			this.htmlChars = new char[ this.htmlLength ];
 			for( int i = 0; i < this.htmlLength; i++)
 			{	
-				this.htmlByte[i] = txt_in_file[i];
+				this.htmlChars[i] = txt_in_file[i];
 			}
 		}
 
@@ -103,10 +103,10 @@ namespace EvbeVex.HTML
 		
 			this.htmlUrlAddress = HtmlUrlAddress;
 			this.htmlLength = txt_in_file.Length;
-			this.htmlByte = new char[ this.htmlLength ];
+			this.htmlChars = new char[ this.htmlLength ];
 			for( int i = 0; i < this.htmlLength; i++)
 			{	
-				this.htmlByte[i] = txt_in_file[i];
+				this.htmlChars[i] = txt_in_file[i];
 			}
 		}
 
@@ -131,10 +131,10 @@ namespace EvbeVex.HTML
 				throw new ArgumentException("No data will be written. Stream has no data.");
 			}
 
-			this.htmlByte = new char[ this.htmlLength ];
+			this.htmlChars = new char[ this.htmlLength ];
 			for( int i = 0; i < this.htmlLength; i++)
 			{	
-				this.htmlByte[i] = txt_in_file[i];
+				this.htmlChars[i] = txt_in_file[i];
 			}
 		}
 
@@ -146,10 +146,10 @@ namespace EvbeVex.HTML
 				throw new ArgumentException("No data will be written. String is empty.");
 			}
 
-			this.htmlByte = new char[ this.htmlLength ];
+			this.htmlChars = new char[ this.htmlLength ];
 			for( int i = 0; i < this.htmlLength; i++)
 			{	
-				this.htmlByte[i] = HtmlString[i];
+				this.htmlChars[i] = HtmlString[i];
 			}
 		}
 
@@ -161,45 +161,45 @@ namespace EvbeVex.HTML
 			string attr_value = "";
 			bool quote = false;
 			char quote_char = '\"';
-			eRead whatbyte = eRead.tagname;
+			eRead whatchar = eRead.tagname;
 			//Read tag
 			this.htmlpos ++;
 
-			while(this.htmlpos < this.htmlLength && this.htmlByte[this.htmlpos] != '>' )
+			while(this.htmlpos < this.htmlLength && this.htmlChars[this.htmlpos] != '>' )
 			{
-				while( this.htmlpos < this.htmlLength && (quote == true || (!Char.IsWhiteSpace(this.htmlByte[this.htmlpos]) && 
-					this.htmlByte[this.htmlpos] != '=' && 
-					this.htmlByte[this.htmlpos] != '>' && 
-					(tag.name.Length == 0 || this.htmlByte[this.htmlpos] != '/' || this.htmlpos + 1 == this.htmlLength || this.htmlByte[this.htmlpos + 1] != '>'))) )
+				while( this.htmlpos < this.htmlLength && (quote == true || (!Char.IsWhiteSpace(this.htmlChars[this.htmlpos]) && 
+					this.htmlChars[this.htmlpos] != '=' && 
+					this.htmlChars[this.htmlpos] != '>' && 
+					(tag.name.Length == 0 || this.htmlChars[this.htmlpos] != '/' || this.htmlpos + 1 == this.htmlLength || this.htmlChars[this.htmlpos + 1] != '>'))) )
 				{
-					if(this.htmlByte[this.htmlpos] != '\n' && this.htmlByte[this.htmlpos] != '\r')
+					if(this.htmlChars[this.htmlpos] != '\n' && this.htmlChars[this.htmlpos] != '\r')
 					{
-						switch( whatbyte )
+						switch( whatchar )
 						{
 							case eRead.tagname:
-								tag.name += this.htmlByte[this.htmlpos];
+								tag.name += this.htmlChars[this.htmlpos];
 								break;
 							case eRead.attributename:
-								attr_name += this.htmlByte[this.htmlpos];
+								attr_name += this.htmlChars[this.htmlpos];
 								break;
 							case eRead.attributevalue:
 								// A value quoted with one kind of quote may hold the other kind.
-								if( quote == false && (this.htmlByte[this.htmlpos] == '\"' || this.htmlByte[this.htmlpos] == '\''))
+								if( quote == false && (this.htmlChars[this.htmlpos] == '\"' || this.htmlChars[this.htmlpos] == '\''))
 								{
 									quote = true;
-									quote_char = this.htmlByte[this.htmlpos];
+									quote_char = this.htmlChars[this.htmlpos];
 								}
-								else if( quote == true && this.htmlByte[this.htmlpos] == quote_char )
+								else if( quote == true && this.htmlChars[this.htmlpos] == quote_char )
 								{
 									quote = false;
 								}
 								else
 								{
-									if( this.htmlByte[this.htmlpos] == '\\' && this.htmlpos + 1 < this.htmlLength )
+									if( this.htmlChars[this.htmlpos] == '\\' && this.htmlpos + 1 < this.htmlLength )
 									{
 										this.htmlpos++;
 									}
-									attr_value += this.htmlByte[this.htmlpos];
+									attr_value += this.htmlChars[this.htmlpos];
 								}
 								break;
 						}//switch
@@ -214,22 +214,22 @@ namespace EvbeVex.HTML
 				}
 				string spacers = "";
 
-				while( this.htmlpos < this.htmlLength && (Char.IsWhiteSpace(this.htmlByte[this.htmlpos]) || this.htmlByte[this.htmlpos]	== '=' || this.htmlByte[this.htmlpos] == '/') )
+				while( this.htmlpos < this.htmlLength && (Char.IsWhiteSpace(this.htmlChars[this.htmlpos]) || this.htmlChars[this.htmlpos]	== '=' || this.htmlChars[this.htmlpos] == '/') )
 				{
-					spacers += this.htmlByte[this.htmlpos];
+					spacers += this.htmlChars[this.htmlpos];
 					this.htmlpos++;
 				}
                 
-				switch( whatbyte )
+				switch( whatchar )
 				{
 					case eRead.tagname:
-						whatbyte = eRead.attributename;
+						whatchar = eRead.attributename;
 						break;
 					case eRead.attributename:
 						// A name with no '=' after it has no value: the next word is another name.
 						if( spacers.IndexOf('=') != -1 )
 						{
-							whatbyte = eRead.attributevalue;
+							whatchar = eRead.attributevalue;
 						}
 						else
 						{
@@ -238,7 +238,7 @@ namespace EvbeVex.HTML
 						break;
 					case eRead.attributevalue:
 						// An empty value adds nothing, and its name must not run into the next one.
-						whatbyte = eRead.attributename;
+						whatchar = eRead.attributename;
 						attr_name = "";
 						break;
 				}

@@ -19,9 +19,9 @@ namespace EvbeVex.HTML
         /// Reads a style sheet one char at a time as a three-state machine: selector text, then
         /// property name, then property value.
         /// </summary>
-        public void CssGetStyles(char[] cssByte, HtmlCssStyles CssStyles)
+        public void CssGetStyles(char[] cssChars, HtmlCssStyles CssStyles)
         {
-            int i_max = cssByte.Length;
+            int i_max = cssChars.Length;
             int i = 0;
 
             string s_selector = "";
@@ -40,7 +40,7 @@ namespace EvbeVex.HTML
 
                 // Line breaks are dropped wherever they fall, so a value split across lines is
                 // joined without a space.
-                switch (cssByte[i])
+                switch (cssChars[i])
                 {
                     case '\n':
                         jump = true;
@@ -149,13 +149,13 @@ namespace EvbeVex.HTML
                     switch (read_now)
                     {
                         case ReadNow.selector:
-                            s_selector += cssByte[i];
+                            s_selector += cssChars[i];
                             break;
                         case ReadNow.property_name:
-                            s_propertyname += cssByte[i];
+                            s_propertyname += cssChars[i];
                             break;
                         case ReadNow.property_value:
-                            s_propertyvalue += cssByte[i];
+                            s_propertyvalue += cssChars[i];
                             break;
                         default:
                             break;

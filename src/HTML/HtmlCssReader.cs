@@ -11,7 +11,7 @@ namespace EvbeVex.HTML
         public String cssFileName;
 
         public int cssLength;
-        public char[] cssByte;
+        public char[] cssChars;
 		
 		HtmlCssParser cssparser;
 
@@ -29,12 +29,12 @@ namespace EvbeVex.HTML
 
 
 		/// <summary>
-		/// A missing file leaves cssByte null and gives no error; CollectStyles then adds nothing.
+		/// A missing file leaves cssChars null and gives no error; CollectStyles then adds nothing.
 		/// </summary>
 		public void OpenFile(string CssFileName)
 		{
 			cssLength = 0;
-			cssByte   = null;
+			cssChars   = null;
 
 
 			if (File.Exists(CssFileName))
@@ -48,10 +48,10 @@ namespace EvbeVex.HTML
 				info.Close();
 
 				cssLength = cssString.Length;
-				cssByte   = new char[cssLength];
+				cssChars   = new char[cssLength];
 				for (int i=0; i<cssLength; i++)
 				{
-					cssByte[i] = cssString[i];
+					cssChars[i] = cssString[i];
 				}
 			}
 		}
@@ -60,9 +60,9 @@ namespace EvbeVex.HTML
 
 		public void CollectStyles(HtmlCssStyles CssStyles)
 		{
-			if  (cssByte != null) 
+			if  (cssChars != null) 
 			{
-				cssparser.CssGetStyles(cssByte,CssStyles);
+				cssparser.CssGetStyles(cssChars,CssStyles);
 			}
 		}
 

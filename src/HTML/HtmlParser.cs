@@ -18,7 +18,7 @@ namespace EvbeVex.HTML
 		/// </summary>
 		public HtmlTreeManager BuildHtmlTree(HtmlClass html, ref int htmlpos)
 		{
-			char[] htmlByte = html.htmlByte;
+			char[] htmlChars = html.htmlChars;
 			HtmlTreeManager htmltree=new HtmlTreeManager();
 			string substring="";
 
@@ -26,7 +26,7 @@ namespace EvbeVex.HTML
 			{
 				// The tag read here is routed through TagDispatch so missing parents are
 				// supplied.
-				if(htmlByte[htmlpos]=='<')
+				if(htmlChars[htmlpos]=='<')
 				{
 					//this is a tag. read it
 					HtmlTagNode attribute_unit=html.TagRead();
@@ -37,7 +37,7 @@ namespace EvbeVex.HTML
 					// if there's new line character (CRLF) at the start of the text, remove it
 					bool strstart=true;	
 
-					char ch=htmlByte[htmlpos];
+					char ch=htmlChars[htmlpos];
 					// Outside pre, a line break turns into a space when text is pending and is
 					// dropped otherwise. Inside pre it is kept.
 					if(ch=='\n' || ch=='\r') // CRLF
@@ -84,15 +84,15 @@ namespace EvbeVex.HTML
 					{
 						bool done=true;
 						string sym="";
-						for(int n=htmlpos+1;n<htmlByte.Length && done!=false;n++)
+						for(int n=htmlpos+1;n<htmlChars.Length && done!=false;n++)
 						{
-							if(htmlByte[n]==';')
+							if(htmlChars[n]==';')
 							{
 								done=false;
 							}
-							else if(Char.IsLetterOrDigit(htmlByte[n]) || htmlByte[n]=='#')
+							else if(Char.IsLetterOrDigit(htmlChars[n]) || htmlChars[n]=='#')
 							{
-								sym+=htmlByte[n];
+								sym+=htmlChars[n];
 							}
 							else
 							{
@@ -125,7 +125,7 @@ namespace EvbeVex.HTML
 					// never becomes a node.
 					if(htmlpos+1<html.htmlLength)
 					{
-						if(htmlByte[htmlpos+1]=='<' && substring.Trim()!="")
+						if(htmlChars[htmlpos+1]=='<' && substring.Trim()!="")
 						{
 							addstring=true;
 						}

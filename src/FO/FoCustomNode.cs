@@ -28,9 +28,9 @@ namespace EvbeVex.FO
 		/// Adds this node where the tree's marker puts it, as a child or a sibling, depending on
 		/// whether the marker is closed.
 		/// </summary>
-		public void AddToTree(FoTreeManager htmltree)
+		public void AddToTree(FoTreeManager fotree)
 		{
-			htmltree.Add(this);
+			fotree.Add(this);
 		}
 
 

@@ -74,9 +74,9 @@ namespace EvbeVex.HTML
 							break;
 
 						case "font-style":
-							FO.FoTagNode font_similate=new FO.FoTagNode("fo:inline");
-							font_similate.AddAttribute("font-style",found.property_values[n].ToString());
-							fotree.Add(font_similate);
+							FO.FoTagNode font_style=new FO.FoTagNode("fo:inline");
+							font_style.AddAttribute("font-style",found.property_values[n].ToString());
+							fotree.Add(font_style);
 							break;
 
 						case "text-decoration":

@@ -29,8 +29,8 @@ namespace EvbeVex.HTML
 				if(htmlChars[htmlpos]=='<')
 				{
 					//this is a tag. read it
-					HtmlTagNode attribute_unit=html.TagRead();
-					TagDispatch(attribute_unit,html,htmltree);
+					HtmlTagNode tag=html.TagRead();
+					TagDispatch(tag,html,htmltree);
 				}
 				else
 				{

@@ -37,8 +37,8 @@ namespace EvbeVex.HTML
 			// The parser moves the source's position forward through the ref argument while it
 			// builds the tree.
 			HtmlTreeManager htmltree = htmlparser.BuildHtmlTree(htmlClass,ref htmlClass.htmlpos);
-            // The source path is stored with the tree, which suggests it is used to resolve
-            // relative references.
+            // The source path is stored with the tree: relative links, pictures and style sheets
+            // are resolved against it.
             htmltree.htmlsource     = htmlClass.htmlFileName;
             return htmltree;
         }

@@ -182,8 +182,8 @@ namespace EvbeVex.HTML
 						fotree.CloseNode("/fo:inline");
 						break;
 					case "br":
-						FoTagNode br_inline = new FoTagNode("fo:block");
-						fotree.Add(br_inline);
+						FoTagNode br_block = new FoTagNode("fo:block");
+						fotree.Add(br_block);
 						fotree.CloseNode("/fo:block");
 						break;
 					case "hr":
@@ -349,12 +349,12 @@ namespace EvbeVex.HTML
 						fotree.CloseNode("/fo:inline");
 						break;
 					case "pre":
-						FoTagNode pre_inline = new FoTagNode("fo:block");
-						pre_inline.AddAttribute("linefeed-treatment", "preserve");
-						pre_inline.AddAttribute("white-space-collapse", "false");
-						pre_inline.AddAttribute("font-family", "monospace");
-						pre_inline.AddAttribute("wrap-option", "no-wrap");
-						fotree.Add(pre_inline);
+						FoTagNode pre_block = new FoTagNode("fo:block");
+						pre_block.AddAttribute("linefeed-treatment", "preserve");
+						pre_block.AddAttribute("white-space-collapse", "false");
+						pre_block.AddAttribute("font-family", "monospace");
+						pre_block.AddAttribute("wrap-option", "no-wrap");
+						fotree.Add(pre_block);
 
 						CssStyles.StyleDispatchForTag((HtmlTagNode) htmlnode, fotree);
 						CssStyles.StyleDispatchForClass((HtmlTagNode) htmlnode, fotree);
